@@ -54,13 +54,14 @@ public class UDiscDataServiceTests
     [Fact]
     public async Task GetHandicaps_ParsesSheet()
     {
-        Write(SheetPath, "\"Name\",\"Points\",\"Rounds\"\n\"Ann\",\"12\",\"3\"\n\"Bo\",\"\",\"x\"");
+        Write(SheetPath, "\"Name\",\"Points\",\"Rounds\"\n\"Ann\",\"12\",\"3\"\n\"Bo\",\"\",\"x\"\n\"Di\"\n");
         var players = (await Service.GetHandicaps()).Players;
 
-        Assert.Equal(new[] { "Ann", "Bo" }, players.Select(p => p.Name));
+        Assert.Equal(new[] { "Ann", "Bo", "Di" }, players.Select(p => p.Name));
         Assert.Equal((12, 3, 0), (players[0].Points.Value, players[0].Rounds.Value, players[0].Handicap.Value));
         Assert.Null(players[1].Points);
         Assert.Null(players[1].Rounds);
+        Assert.Null(players[2].Points);
     }
 
     [Fact]

@@ -60,9 +60,9 @@ namespace SmartLeagueApp.Services
                     "https://docs.google.com/spreadsheets/d/SPREADSHEET_ID/gviz/tq?tqx=out:csv&sheet=Leaderboard";
 
             var output = await _httpClient.GetByteArrayAsync(url);
-            // Skip(1) drops the CSV header row; the remaining lines are read as name, points,
-            // rounds.
-            var rows = System.Text.Encoding.Default.GetString(output).Split('\n').Skip(1);
+            // Skip(1) drops the CSV header row; the remaining non-blank lines are read as name,
+            // points, rounds, a missing cell as a blank one.
+            var rows = System.Text.Encoding.Default.GetString(output).Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(1);
             foreach (var r in rows)
             {
                 var cols = r.Split(',');
@@ -72,8 +72,8 @@ namespace SmartLeagueApp.Services
                 validPlayers.Add(new PlayerStanding
                 {
                     Name = Clean(cols[0]),
-                    Points = ParseInt(cols[1]),
-                    Rounds = ParseInt(cols[2]),
+                    Points = ParseInt(cols.ElementAtOrDefault(1)),
+                    Rounds = ParseInt(cols.ElementAtOrDefault(2)),
                     Handicap = 0,
                 });
             }
