@@ -118,31 +118,31 @@ namespace SmartLeagueApp.Services
         /// <summary>
         /// Strips every single and double quote; a cell left empty, e.g. "\"\"", becomes null.
         /// </summary>
-        private string Clean(string i)
+        private string Clean(string cell)
         {
-            if (i is null)
+            if (cell is null)
             {
                 return null;
             }
-            i = i.Replace("\"", "");
-            i = i.Replace("'", "");
+            cell = cell.Replace("\"", "");
+            cell = cell.Replace("'", "");
 
-            if (string.IsNullOrEmpty(i))
+            if (string.IsNullOrEmpty(cell))
             {
                 return null;
             }
 
-            return i;
+            return cell;
         }
 
         /// <summary>
         /// Returns null for a blank or non-numeric cell; "\"12\"" yields 12.
         /// </summary>
-        private int? ParseInt(string i)
+        private int? ParseInt(string cell)
         {
-            i = Clean(i);
+            cell = Clean(cell);
             
-            if(int.TryParse(i, out var result))
+            if(int.TryParse(cell, out var result))
             {
                 return result;
             }
