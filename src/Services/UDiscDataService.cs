@@ -104,7 +104,7 @@ namespace SmartLeagueApp.Services
                 // A null source result is not cached, so the next call tries the source again.
                 if (sourceData is null)
                 {
-                    return await Task.FromResult<T>(null!);
+                    return null;
                 }
                 
                 await _localStorageService.SetItemAsync(expiryKey, DateTime.Now.AddMinutes(expiryMinutes));
